@@ -1,0 +1,57 @@
+using System.Data;
+using MIROLIX.Core.Entities;
+
+namespace MIROLIX.Core.DataAccess
+{
+    /// <summary>
+    /// Acceso a datos de países (tabla Country).
+    /// </summary>
+    public class Country : CommonDataAccess
+    {
+        public DataTable SelectAll()
+        {
+            return Table("SELECT Id, Code, Name, IsEnabled FROM Country ORDER BY Name");
+        }
+
+        public DataTable SelectAllEnabled()
+        {
+            return Table("SELECT Id, Code, Name, IsEnabled FROM Country WHERE IsEnabled ORDER BY Name");
+        }
+
+        public DataTable SelectAllFormatExcel()
+        {
+            return Table(@"SELECT Code AS ""Código"", Name AS ""Nombre"", CASE WHEN IsEnabled THEN 'Sí' ELSE 'No' END AS ""Habilitado""
+                           FROM Country ORDER BY Name");
+        }
+
+        public CoreCountry SelectOne(string id)
+        {
+            return SelectEntity<CoreCountry>("Country", id);
+        }
+
+        public CoreCountry SelectByCode(string code)
+        {
+            return Entity<CoreCountry>("SELECT * FROM Country WHERE Code = $1", code);
+        }
+
+        public CoreCountry InsertOne(CoreCountry entity)
+        {
+            return InsertEntity("Country", entity);
+        }
+
+        public bool UpdateOne(CoreCountry entity)
+        {
+            return UpdateEntity("Country", entity);
+        }
+
+        public bool UpdateOne(string id, bool isEnabled)
+        {
+            return Execute("UPDATE Country SET IsEnabled = $2 WHERE Id = $1", id, isEnabled) > 0;
+        }
+
+        public bool DeleteOne(string id)
+        {
+            return DeleteRow("Country", id);
+        }
+    }
+}

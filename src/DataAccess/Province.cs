@@ -1,0 +1,50 @@
+using System.Data;
+using MIROLIX.Core.Entities;
+
+namespace MIROLIX.Core.DataAccess
+{
+    /// <summary>
+    /// Acceso a datos de provincias (tabla Province, cada una en una región).
+    /// </summary>
+    public class Province : CommonDataAccess
+    {
+        private const string select = @"SELECT p.Id, p.IdRegion, p.Name, r.Name AS RegionName
+                                        FROM Province p JOIN Region r ON r.Id = p.IdRegion ";
+
+        public DataTable SelectAll()
+        {
+            return Table(select + "ORDER BY r.Name, p.Name");
+        }
+
+        public DataTable SelectAllFormatExcel()
+        {
+            return Table(@"SELECT r.Name AS ""Región"", p.Name AS ""Nombre""
+                           FROM Province p JOIN Region r ON r.Id = p.IdRegion ORDER BY r.Name, p.Name");
+        }
+
+        public DataTable SelectByRegion(string idRegion)
+        {
+            return Table(select + "WHERE p.IdRegion = $1 ORDER BY p.Name", idRegion);
+        }
+
+        public CoreProvince SelectOne(string id)
+        {
+            return SelectEntity<CoreProvince>("Province", id);
+        }
+
+        public CoreProvince InsertOne(CoreProvince entity)
+        {
+            return InsertEntity("Province", entity);
+        }
+
+        public bool UpdateOne(CoreProvince entity)
+        {
+            return UpdateEntity("Province", entity);
+        }
+
+        public bool DeleteOne(string id)
+        {
+            return DeleteRow("Province", id);
+        }
+    }
+}
