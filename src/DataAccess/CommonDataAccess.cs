@@ -1,7 +1,6 @@
 using System;
 using System.Configuration;
 using System.Data;
-using System.Linq;
 using System.Reflection;
 using MIROLIX.Flux.Result;
 using Npgsql;
@@ -95,55 +94,6 @@ namespace MIROLIX.Core.DataAccess
                 if (row.Table.Columns.Contains(p.Name) && row[p.Name] != DBNull.Value)
                     p.SetValue(entity, row[p.Name]);
             return entity;
-        }
-
-        /// <summary>
-        /// Obtiene la entidad de la tabla según su Id.
-        /// </summary>
-        protected T SelectEntity<T>(string table, object id) where T : new()
-        {
-            return Entity<T>(string.Format("SELECT * FROM {0} WHERE Id = $1", table), id);
-        }
-
-        /// <summary>
-        /// Inserta la entidad en la tabla (una columna por propiedad). Un Id de texto recibe un GUID nuevo; uno entero lo asigna la base.
-        /// </summary>
-        /// <returns>La entidad con su Id. Nulo en caso de error.</returns>
-        protected T InsertEntity<T>(string table, T entity) where T : class
-        {
-            PropertyInfo id = typeof(T).GetProperty("Id");
-            if (id.PropertyType == typeof(string))
-                id.SetValue(entity, Guid.NewGuid().ToString());
-            PropertyInfo[] props = typeof(T).GetProperties().Where(p => p != id || id.PropertyType == typeof(string)).ToArray();
-            string sql = string.Format("INSERT INTO {0} ({1}) VALUES ({2}) RETURNING Id", table,
-                string.Join(", ", props.Select(p => p.Name)), string.Join(", ", props.Select((p, i) => "$" + (i + 1))));
-            object newId = Scalar(sql, props.Select(p => p.GetValue(entity)).ToArray());
-            if (Result.HasError)
-                return null;
-            id.SetValue(entity, newId);
-            return entity;
-        }
-
-        /// <summary>
-        /// Actualiza la fila de la entidad según su Id, con todas sus propiedades.
-        /// </summary>
-        /// <returns>true si se actualizó una fila.</returns>
-        protected bool UpdateEntity<T>(string table, T entity)
-        {
-            PropertyInfo[] props = typeof(T).GetProperties().Where(p => p.Name != "Id").ToArray();
-            string sql = string.Format("UPDATE {0} SET {1} WHERE Id = $1", table,
-                string.Join(", ", props.Select((p, i) => string.Format("{0} = ${1}", p.Name, i + 2))));
-            object[] args = new[] { typeof(T).GetProperty("Id").GetValue(entity) }.Concat(props.Select(p => p.GetValue(entity))).ToArray();
-            return Execute(sql, args) > 0;
-        }
-
-        /// <summary>
-        /// Elimina la fila de la tabla según su Id.
-        /// </summary>
-        /// <returns>true si se eliminó una fila.</returns>
-        protected bool DeleteRow(string table, object id)
-        {
-            return Execute(string.Format("DELETE FROM {0} WHERE Id = $1", table), id) > 0;
         }
         #endregion
     }

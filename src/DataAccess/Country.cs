@@ -6,12 +6,9 @@ namespace MIROLIX.Core.DataAccess
     /// <summary>
     /// Acceso a datos de países (tabla Country).
     /// </summary>
-    public class Country : CommonDataAccess
+    public class Country : TableDataAccess<CoreCountry, string>
     {
-        public DataTable SelectAll()
-        {
-            return Table("SELECT Id, Code, Name, IsEnabled FROM Country ORDER BY Name");
-        }
+        public Country() : base("Country") { }
 
         public DataTable SelectAllEnabled()
         {
@@ -24,34 +21,14 @@ namespace MIROLIX.Core.DataAccess
                            FROM Country ORDER BY Name");
         }
 
-        public CoreCountry SelectOne(string id)
-        {
-            return SelectEntity<CoreCountry>("Country", id);
-        }
-
         public CoreCountry SelectByCode(string code)
         {
             return Entity<CoreCountry>("SELECT * FROM Country WHERE Code = $1", code);
         }
 
-        public CoreCountry InsertOne(CoreCountry entity)
-        {
-            return InsertEntity("Country", entity);
-        }
-
-        public bool UpdateOne(CoreCountry entity)
-        {
-            return UpdateEntity("Country", entity);
-        }
-
         public bool UpdateOne(string id, bool isEnabled)
         {
             return Execute("UPDATE Country SET IsEnabled = $2 WHERE Id = $1", id, isEnabled) > 0;
-        }
-
-        public bool DeleteOne(string id)
-        {
-            return DeleteRow("Country", id);
         }
     }
 }

@@ -6,12 +6,14 @@ namespace MIROLIX.Core.DataAccess
     /// <summary>
     /// Acceso a datos de comunas (tabla District, cada una en una provincia).
     /// </summary>
-    public class District : CommonDataAccess
+    public class District : TableDataAccess<CoreDistrict, string>
     {
+        public District() : base("District") { }
+
         private const string select = @"SELECT d.Id, d.IdProvince, d.Name, p.Name AS ProvinceName, p.IdRegion
                                         FROM District d JOIN Province p ON p.Id = d.IdProvince ";
 
-        public DataTable SelectAll()
+        public override DataTable SelectAll()
         {
             return Table(select + "ORDER BY p.Name, d.Name");
         }
@@ -31,26 +33,6 @@ namespace MIROLIX.Core.DataAccess
         public DataTable SelectByProvincia(string idProvince)
         {
             return Table(select + "WHERE d.IdProvince = $1 ORDER BY d.Name", idProvince);
-        }
-
-        public CoreDistrict SelectOne(string id)
-        {
-            return SelectEntity<CoreDistrict>("District", id);
-        }
-
-        public CoreDistrict InsertOne(CoreDistrict entity)
-        {
-            return InsertEntity("District", entity);
-        }
-
-        public bool UpdateOne(CoreDistrict entity)
-        {
-            return UpdateEntity("District", entity);
-        }
-
-        public bool DeleteOne(string id)
-        {
-            return DeleteRow("District", id);
         }
     }
 }

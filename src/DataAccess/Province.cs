@@ -6,12 +6,14 @@ namespace MIROLIX.Core.DataAccess
     /// <summary>
     /// Acceso a datos de provincias (tabla Province, cada una en una región).
     /// </summary>
-    public class Province : CommonDataAccess
+    public class Province : TableDataAccess<CoreProvince, string>
     {
+        public Province() : base("Province") { }
+
         private const string select = @"SELECT p.Id, p.IdRegion, p.Name, r.Name AS RegionName
                                         FROM Province p JOIN Region r ON r.Id = p.IdRegion ";
 
-        public DataTable SelectAll()
+        public override DataTable SelectAll()
         {
             return Table(select + "ORDER BY r.Name, p.Name");
         }
@@ -25,26 +27,6 @@ namespace MIROLIX.Core.DataAccess
         public DataTable SelectByRegion(string idRegion)
         {
             return Table(select + "WHERE p.IdRegion = $1 ORDER BY p.Name", idRegion);
-        }
-
-        public CoreProvince SelectOne(string id)
-        {
-            return SelectEntity<CoreProvince>("Province", id);
-        }
-
-        public CoreProvince InsertOne(CoreProvince entity)
-        {
-            return InsertEntity("Province", entity);
-        }
-
-        public bool UpdateOne(CoreProvince entity)
-        {
-            return UpdateEntity("Province", entity);
-        }
-
-        public bool DeleteOne(string id)
-        {
-            return DeleteRow("Province", id);
         }
     }
 }

@@ -6,12 +6,14 @@ namespace MIROLIX.Core.DataAccess
     /// <summary>
     /// Acceso a datos de regiones (tabla Region, cada una en un país).
     /// </summary>
-    public class Region : CommonDataAccess
+    public class Region : TableDataAccess<CoreRegion, string>
     {
+        public Region() : base("Region") { }
+
         private const string select = @"SELECT r.Id, r.IdCountry, r.Code, r.Name, c.Name AS CountryName
                                         FROM Region r JOIN Country c ON c.Id = r.IdCountry ";
 
-        public DataTable SelectAll()
+        public override DataTable SelectAll()
         {
             return Table(select + "ORDER BY c.Name, r.Name");
         }
@@ -27,29 +29,9 @@ namespace MIROLIX.Core.DataAccess
             return Table(select + "WHERE r.IdCountry = $1 ORDER BY r.Name", idCountry);
         }
 
-        public CoreRegion SelectOne(string id)
-        {
-            return SelectEntity<CoreRegion>("Region", id);
-        }
-
         public CoreRegion SelectByCode(string code)
         {
             return Entity<CoreRegion>("SELECT * FROM Region WHERE Code = $1", code);
-        }
-
-        public CoreRegion InsertOne(CoreRegion entity)
-        {
-            return InsertEntity("Region", entity);
-        }
-
-        public bool UpdateOne(CoreRegion entity)
-        {
-            return UpdateEntity("Region", entity);
-        }
-
-        public bool DeleteOne(string id)
-        {
-            return DeleteRow("Region", id);
         }
     }
 }

@@ -29,3 +29,59 @@ CREATE TABLE District (
     IdProvince varchar(36) NOT NULL REFERENCES Province (Id),
     Name       varchar(100) NOT NULL
 );
+
+-- Catálogos
+CREATE TABLE Contributor (
+    Id   serial PRIMARY KEY,
+    Code varchar(20) NOT NULL UNIQUE,
+    Name varchar(200) NOT NULL
+);
+
+CREATE TABLE EntityType (
+    Id   varchar(36) PRIMARY KEY,
+    Name varchar(100) NOT NULL UNIQUE
+);
+INSERT INTO EntityType (Id, Name) VALUES
+    ('8f1c2a4e-0b1d-4c55-9a31-3d2e6f7a8b01', 'Empresa'),
+    ('8f1c2a4e-0b1d-4c55-9a31-3d2e6f7a8b02', 'Proveedor'),
+    ('8f1c2a4e-0b1d-4c55-9a31-3d2e6f7a8b03', 'Organismo público');
+
+CREATE TABLE Prefix (
+    Id           varchar(36) PRIMARY KEY,
+    Name         varchar(20) NOT NULL UNIQUE,
+    Description  varchar(200),
+    IsDisabled   boolean NOT NULL DEFAULT false,
+    IdUserEditor varchar(36)
+);
+
+CREATE TABLE UserType (
+    Id        varchar(36) PRIMARY KEY,
+    Name      varchar(100) NOT NULL UNIQUE,
+    IsEnabled boolean NOT NULL DEFAULT true
+);
+
+CREATE TABLE WebClass (
+    Id   serial PRIMARY KEY,
+    Name varchar(100) NOT NULL UNIQUE
+);
+
+CREATE TABLE WebIcon (
+    Id   serial PRIMARY KEY,
+    Name varchar(100) NOT NULL UNIQUE
+);
+
+-- Mapa del sitio: nodos del menú y su relación padre-hijo
+CREATE TABLE SiteMapNode (
+    key         varchar(36) PRIMARY KEY,
+    title       varchar(100) NOT NULL,
+    description varchar(200),
+    site        varchar(100),
+    controller  varchar(100),
+    action      varchar(100)
+);
+
+CREATE TABLE SiteMapRelation (
+    ParentKey varchar(36) NOT NULL REFERENCES SiteMapNode (key) ON DELETE CASCADE,
+    ChildKey  varchar(36) NOT NULL REFERENCES SiteMapNode (key) ON DELETE CASCADE,
+    PRIMARY KEY (ParentKey, ChildKey)
+);
