@@ -85,3 +85,24 @@ CREATE TABLE SiteMapRelation (
     ChildKey  varchar(36) NOT NULL REFERENCES SiteMapNode (key) ON DELETE CASCADE,
     PRIMARY KEY (ParentKey, ChildKey)
 );
+
+-- Permisos y grupos de permisos
+CREATE TABLE AspNetRoles (
+    Id   varchar(36) PRIMARY KEY,
+    Name varchar(256) NOT NULL UNIQUE
+);
+
+CREATE TABLE "Group" (
+    Id        varchar(36) PRIMARY KEY,
+    Name      varchar(256) NOT NULL UNIQUE,
+    CreatedAt timestamp NOT NULL,
+    UpdatedAt timestamp
+);
+
+CREATE TABLE GroupRole (
+    IdGroup   varchar(36) NOT NULL REFERENCES "Group" (Id),
+    IdRole    varchar(36) NOT NULL REFERENCES AspNetRoles (Id),
+    CreatedAt timestamp NOT NULL,
+    UpdatedAt timestamp,
+    PRIMARY KEY (IdGroup, IdRole)
+);
