@@ -15,11 +15,21 @@ namespace MIROLIX.Core.Tests
     {
         public Database()
         {
+            Scalar(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Schema.sql")));
+        }
+
+        /// <summary>
+        /// Lee un valor directamente de la base, para ver lo que la capa de negocio no muestra.
+        /// </summary>
+        public static object Scalar(string sql, params object[] args)
+        {
             using (var cn = new NpgsqlConnection(ConfigurationManager.ConnectionStrings["MIROLIX"].ConnectionString))
-            using (var cmd = new NpgsqlCommand(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Schema.sql")), cn))
+            using (var cmd = new NpgsqlCommand(sql, cn))
             {
+                foreach (object arg in args)
+                    cmd.Parameters.Add(new NpgsqlParameter { Value = arg });
                 cn.Open();
-                cmd.ExecuteNonQuery();
+                return cmd.ExecuteScalar();
             }
         }
 

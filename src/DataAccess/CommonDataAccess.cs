@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
 using System.Reflection;
@@ -82,18 +83,32 @@ namespace MIROLIX.Core.DataAccess
 
         #region Entidades
         /// <summary>
-        /// Ejecuta una consulta y llena una entidad con la primera fila (columnas y propiedades de igual nombre). Nulo si no hay filas.
+        /// Ejecuta una consulta y llena una entidad por fila (columnas y propiedades de igual nombre). Nulo en caso de error.
+        /// </summary>
+        protected List<T> Entities<T>(string sql, params object[] args) where T : new()
+        {
+            DataTable dt = Table(sql, args);
+            if (dt == null)
+                return null;
+            List<T> entities = new List<T>();
+            foreach (DataRow row in dt.Rows)
+            {
+                T entity = new T();
+                foreach (PropertyInfo p in typeof(T).GetProperties())
+                    if (dt.Columns.Contains(p.Name) && row[p.Name] != DBNull.Value)
+                        p.SetValue(entity, row[p.Name]);
+                entities.Add(entity);
+            }
+            return entities;
+        }
+
+        /// <summary>
+        /// Ejecuta una consulta y llena una entidad con la primera fila. Nulo si no hay filas.
         /// </summary>
         protected T Entity<T>(string sql, params object[] args) where T : new()
         {
-            DataRow row = Table(sql, args).GetFirstRow();
-            if (row == null)
-                return default(T);
-            T entity = new T();
-            foreach (PropertyInfo p in typeof(T).GetProperties())
-                if (row.Table.Columns.Contains(p.Name) && row[p.Name] != DBNull.Value)
-                    p.SetValue(entity, row[p.Name]);
-            return entity;
+            List<T> entities = Entities<T>(sql, args);
+            return entities != null && entities.Count > 0 ? entities[0] : default(T);
         }
         #endregion
     }

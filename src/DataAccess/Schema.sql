@@ -106,3 +106,80 @@ CREATE TABLE GroupRole (
     UpdatedAt timestamp,
     PRIMARY KEY (IdGroup, IdRole)
 );
+
+-- Empresas, entidades y usuarios
+CREATE TABLE Company (
+    Id   varchar(36) PRIMARY KEY,
+    Rut  varchar(20) NOT NULL UNIQUE,
+    Name varchar(200) NOT NULL
+);
+
+CREATE TABLE Entity (
+    Id           varchar(36) PRIMARY KEY,
+    IdEntityType varchar(36) NOT NULL REFERENCES EntityType (Id),
+    Name         varchar(200) NOT NULL
+);
+
+CREATE TABLE AspNetUsers (
+    Id           varchar(36) PRIMARY KEY,
+    UserName     varchar(256) NOT NULL UNIQUE,
+    Email        varchar(256),
+    PasswordHash varchar(200),
+    Name         varchar(200),
+    Rut          varchar(20),
+    Phone        varchar(50),
+    Observation  varchar(500),
+    TeamViewerId varchar(50),
+    IdUserType   varchar(36) REFERENCES UserType (Id),
+    IdEntity     varchar(36) REFERENCES Entity (Id),
+    IsActive     boolean NOT NULL DEFAULT true
+);
+
+-- Usuarios de cada empresa
+CREATE TABLE CompanyUser (
+    IdCompany varchar(36) NOT NULL REFERENCES Company (Id),
+    IdUser    varchar(36) NOT NULL REFERENCES AspNetUsers (Id) ON DELETE CASCADE,
+    PRIMARY KEY (IdCompany, IdUser)
+);
+
+-- Permisos de cada usuario por empresa: los de un grupo (IdGroup) o propios (IdGroup nulo)
+CREATE TABLE AspNetUserRoles (
+    UserId    varchar(36) NOT NULL REFERENCES AspNetUsers (Id) ON DELETE CASCADE,
+    RoleId    varchar(36) NOT NULL REFERENCES AspNetRoles (Id),
+    IdGroup   varchar(36) REFERENCES "Group" (Id),
+    IdCompany varchar(36) NOT NULL REFERENCES Company (Id),
+    UNIQUE NULLS NOT DISTINCT (UserId, RoleId, IdGroup, IdCompany)
+);
+
+-- Grupos de permisos de cada usuario por empresa
+CREATE TABLE UserGroup (
+    IdUser    varchar(36) NOT NULL REFERENCES AspNetUsers (Id) ON DELETE CASCADE,
+    IdGroup   varchar(36) NOT NULL REFERENCES "Group" (Id),
+    IdCompany varchar(36) NOT NULL REFERENCES Company (Id),
+    CreatedAt timestamp NOT NULL,
+    PRIMARY KEY (IdUser, IdGroup, IdCompany)
+);
+
+-- Ambientes: empresas en que trabaja cada usuario
+CREATE TABLE UserEnvironment (
+    IdUser    varchar(36) NOT NULL REFERENCES AspNetUsers (Id) ON DELETE CASCADE,
+    IdCompany varchar(36) NOT NULL REFERENCES Company (Id),
+    PRIMARY KEY (IdUser, IdCompany)
+);
+
+-- Bitácora de actividad de los usuarios
+CREATE TABLE UserLog (
+    Id          varchar(36) PRIMARY KEY,
+    LogType     varchar(50) NOT NULL,
+    KeyWords    text,
+    Description text,
+    Params      text,
+    Url         varchar(2000),
+    AccessDate  timestamp NOT NULL,
+    Area        varchar(100),
+    Controller  varchar(100),
+    Action      varchar(100),
+    IdUser      varchar(36),
+    UserName    varchar(256),
+    DevicesIds  text
+);
