@@ -3,17 +3,13 @@ using System.Linq;
 using MIROLIX.Core.Business;
 using MIROLIX.Core.Entities;
 using Xunit;
+using static MIROLIX.Core.Tests.Database;
 
 namespace MIROLIX.Core.Tests
 {
     [Collection("db")]
     public class CatalogTests
     {
-        private static bool Has(DataTable dt, object id, string column = "Id")
-        {
-            return dt.Rows.Cast<DataRow>().Any(r => r[column].ToString() == id.ToString());
-        }
-
         [Fact]
         public void ContributorIsInsertedFoundUpdatedAndDeleted()
         {
@@ -23,7 +19,7 @@ namespace MIROLIX.Core.Tests
             Assert.True(entity.Id > 0);
             Assert.Equal("Comercial Andes", contributors.SelectOne(entity.Id).Rows[0]["Name"]);
             Assert.Equal(entity.Id, contributors.SelectByContributorCode(rut).Rows[0]["Id"]);
-            Assert.True(Has(contributors.SelectAll(), entity.Id));
+            Assert.Contains(entity.Id.ToString(), Ids(contributors.SelectAll()));
             DataTable found = contributors.FindSelect2(rut.Substring(3));
             Assert.Equal($"{rut} - Comercial Andes", found.Rows.Cast<DataRow>().Single(r => (int)r["id"] == entity.Id)["text"]);
 
@@ -46,7 +42,7 @@ namespace MIROLIX.Core.Tests
         {
             var prefixes = new Prefix();
             CorePrefix prefix = prefixes.Insert(new CorePrefix { Name = Database.Unique("OC"), Description = "Orden de compra" });
-            Assert.True(Has(prefixes.SelectAll(), prefix.Id));
+            Assert.Contains(prefix.Id, Ids(prefixes.SelectAll()));
 
             prefix.Description = "Orden de compra nacional";
             Assert.True(prefixes.Update(prefix));
@@ -63,14 +59,15 @@ namespace MIROLIX.Core.Tests
         {
             var types = new UserType();
             CoreUserType type = types.Insert(new CoreUserType { Name = Database.Unique("Comprador "), IsEnabled = true });
-            Assert.True(Has(types.SelectAll(), type.Id) && Has(types.SelectAllEnabled(), type.Id));
+            Assert.Contains(type.Id, Ids(types.SelectAll()));
+            Assert.Contains(type.Id, Ids(types.SelectAllEnabled()));
             Assert.Contains(types.SelectAllFormatExcel().Rows.Cast<DataRow>(), r => (string)r["Nombre"] == type.Name && (string)r["Habilitado"] == "Sí");
 
             type.Name = Database.Unique("Aprobador ");
             Assert.True(types.Update(type));
             Assert.Equal(type.Name, types.SelectOne(type.Id).Name);
             Assert.True(types.Update(type.Id, false));
-            Assert.False(Has(types.SelectAllEnabled(), type.Id));
+            Assert.DoesNotContain(type.Id, Ids(types.SelectAllEnabled()));
 
             Assert.True(types.Delete(type.Id));
             Assert.Null(types.SelectOne(type.Id));
@@ -84,7 +81,7 @@ namespace MIROLIX.Core.Tests
             webClass.Name = Database.Unique("btn-primary-");
             Assert.True(classes.Update(webClass));
             Assert.Equal(webClass.Name, classes.SelectOne(webClass.Id).Name);
-            Assert.True(Has(classes.SelectAll(), webClass.Id));
+            Assert.Contains(webClass.Id.ToString(), Ids(classes.SelectAll()));
             Assert.True(classes.Delete(webClass.Id));
             Assert.Null(classes.SelectOne(webClass.Id));
 
@@ -93,7 +90,7 @@ namespace MIROLIX.Core.Tests
             icon.Name = Database.Unique("fa-home-");
             Assert.True(icons.Update(icon));
             Assert.Equal(icon.Name, icons.SelectOne(icon.Id).Name);
-            Assert.True(Has(icons.SelectAll(), icon.Id));
+            Assert.Contains(icon.Id.ToString(), Ids(icons.SelectAll()));
             Assert.True(icons.Delete(icon.Id));
             Assert.Null(icons.SelectOne(icon.Id));
         }
@@ -111,9 +108,9 @@ namespace MIROLIX.Core.Tests
             siteMap.InsertOne(leaf, root.key);
 
             Assert.Equal(new[] { "Órdenes" }, siteMap.GetSubNodesTitle(site, "Home", "Index").Rows.Cast<DataRow>().Select(r => (string)r["title"]));
-            Assert.True(Has(siteMap.Is_Node_Parent(root.key), leaf.key, "key"));
+            Assert.Contains(leaf.key, Ids(siteMap.Is_Node_Parent(root.key), "key"));
             Assert.Equal(0, siteMap.Is_Node_Parent(leaf.key).Rows.Count);
-            Assert.True(Has(siteMap.SelectAll(), leaf.key, "key"));
+            Assert.Contains(leaf.key, Ids(siteMap.SelectAll(), "key"));
             Assert.Contains(siteMap.SelectAllFormatExcel().Rows.Cast<DataRow>(), r => (string)r["Título"] == "Órdenes" && (string)r["Nodo padre"] == "Inicio");
 
             leaf.title = "Órdenes de compra";

@@ -3,17 +3,13 @@ using System.Linq;
 using MIROLIX.Core.Business;
 using MIROLIX.Core.Entities;
 using Xunit;
+using static MIROLIX.Core.Tests.Database;
 
 namespace MIROLIX.Core.Tests
 {
     [Collection("db")]
     public class CompanyTests
     {
-        internal static string[] Ids(DataTable dt, string column = "Id")
-        {
-            return dt.Rows.Cast<DataRow>().Select(r => r[column].ToString()).OrderBy(x => x).ToArray();
-        }
-
         internal static CoreUsersData NewUser(string name = "Ana Pérez", string idEntity = null)
         {
             string userName = Database.Unique("user");

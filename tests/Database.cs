@@ -1,6 +1,8 @@
 using System;
 using System.Configuration;
+using System.Data;
 using System.IO;
+using System.Linq;
 using Npgsql;
 using Xunit;
 
@@ -31,6 +33,14 @@ namespace MIROLIX.Core.Tests
                 cn.Open();
                 return cmd.ExecuteScalar();
             }
+        }
+
+        /// <summary>
+        /// Los valores de una columna de la tabla, ordenados.
+        /// </summary>
+        public static string[] Ids(DataTable dt, string column = "Id")
+        {
+            return dt.Rows.Cast<DataRow>().Select(r => r[column].ToString()).OrderBy(x => x).ToArray();
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Linq;
 using MIROLIX.Core.Business;
 using MIROLIX.Core.Entities;
 using Xunit;
+using static MIROLIX.Core.Tests.Database;
 
 namespace MIROLIX.Core.Tests
 {
@@ -14,11 +15,6 @@ namespace MIROLIX.Core.Tests
             return countries.Insert(new CoreCountry { Code = Database.Unique("C"), Name = Database.Unique("País "), IsEnabled = true });
         }
 
-        private static bool Has(DataTable dt, string id)
-        {
-            return dt.Rows.Cast<DataRow>().Any(r => r["Id"].ToString() == id);
-        }
-
         [Fact]
         public void CountryIsInsertedFoundUpdatedAndDeleted()
         {
@@ -27,16 +23,16 @@ namespace MIROLIX.Core.Tests
             Assert.False(countries.Result.HasError);
             Assert.Equal(country.Name, countries.SelectOne(country.Id).Name);
             Assert.Equal(country.Id, countries.SelectByCode(country.Code).Id);
-            Assert.True(Has(countries.SelectAll(), country.Id));
+            Assert.Contains(country.Id, Ids(countries.SelectAll()));
             Assert.Contains("Código", countries.SelectAllFormatExcel().Columns.Cast<DataColumn>().Select(c => c.ColumnName));
 
             country.Name = "Chile";
             Assert.True(countries.Update(country));
             Assert.Equal("Chile", countries.SelectOne(country.Id).Name);
 
-            Assert.True(Has(countries.SelectAllEnabled(), country.Id));
+            Assert.Contains(country.Id, Ids(countries.SelectAllEnabled()));
             Assert.True(countries.Update(country.Id, false));
-            Assert.False(Has(countries.SelectAllEnabled(), country.Id));
+            Assert.DoesNotContain(country.Id, Ids(countries.SelectAllEnabled()));
 
             Assert.True(countries.Delete(country.Id));
             Assert.Null(countries.SelectOne(country.Id));
@@ -55,12 +51,14 @@ namespace MIROLIX.Core.Tests
             CoreDistrict first = districts.Insert(new CoreDistrict { IdProvince = province.Id, Name = "Limache" });
             CoreDistrict second = districts.Insert(new CoreDistrict { IdProvince = province.Id, Name = "Olmué" });
 
-            Assert.True(Has(regions.SelectByCountry(country.Id), region.Id));
+            Assert.Contains(region.Id, Ids(regions.SelectByCountry(country.Id)));
             Assert.Equal(region.Id, regions.SelectByCode(region.Code).Id);
-            Assert.True(Has(provinces.SelectByRegion(region.Id), province.Id));
+            Assert.Contains(province.Id, Ids(provinces.SelectByRegion(region.Id)));
             Assert.Equal(2, districts.SelectByRegion(region.Id).Rows.Count);
             Assert.Equal(2, districts.SelectByProvincia(province.Id).Rows.Count);
-            Assert.True(Has(regions.SelectAll(), region.Id) && Has(provinces.SelectAll(), province.Id) && Has(districts.SelectAll(), first.Id));
+            Assert.Contains(region.Id, Ids(regions.SelectAll()));
+            Assert.Contains(province.Id, Ids(provinces.SelectAll()));
+            Assert.Contains(first.Id, Ids(districts.SelectAll()));
             Assert.Contains(regions.SelectAllFormatExcel().Rows.Cast<DataRow>(), r => (string)r["Código"] == region.Code);
             Assert.Contains(provinces.SelectAllFormatExcel().Rows.Cast<DataRow>(), r => (string)r["Nombre"] == "Quillota");
             Assert.Contains(districts.SelectAllFormatExcel().Rows.Cast<DataRow>(), r => (string)r["Nombre"] == "Olmué");

@@ -3,17 +3,13 @@ using System.Data;
 using System.Linq;
 using MIROLIX.Core.Business;
 using Xunit;
+using static MIROLIX.Core.Tests.Database;
 
 namespace MIROLIX.Core.Tests
 {
     [Collection("db")]
     public class PermissionTests
     {
-        private static string[] Column(DataTable dt, string column)
-        {
-            return dt.Rows.Cast<DataRow>().Select(r => r[column].ToString()).ToArray();
-        }
-
         [Fact]
         public void PermissionIsInsertedRenamedListedAndDeleted()
         {
@@ -22,8 +18,8 @@ namespace MIROLIX.Core.Tests
             string id = roles.InsertOne(name);
             Assert.False(roles.Result.HasError);
             Assert.Equal(name, roles.SelectById(id).Rows[0]["Name"]);
-            Assert.Contains(id, Column(roles.SelectAll(), "Id"));
-            Assert.Contains(name, Column(roles.SelectAllFormatExcel(), "Permiso"));
+            Assert.Contains(id, Ids(roles.SelectAll()));
+            Assert.Contains(name, Ids(roles.SelectAllFormatExcel(), "Permiso"));
 
             string renamed = Database.Unique("Compras.Editar.");
             roles.UpdateOne(id, renamed);
@@ -60,14 +56,14 @@ namespace MIROLIX.Core.Tests
             string title = Database.Unique("Compradores ");
             string id = groups.InsertOne(title, new[] { r1, r2 });
             Assert.False(groups.Result.HasError);
-            Assert.Equal(new[] { r1, r2 }.OrderBy(x => x), Column(groups.SelectOne(id), "IdRole").OrderBy(x => x));
-            Assert.Contains(id, Column(groups.SelectAll(), "Id"));
+            Assert.Equal(new[] { r1, r2 }.OrderBy(x => x), Ids(groups.SelectOne(id), "IdRole"));
+            Assert.Contains(id, Ids(groups.SelectAll()));
             Assert.Contains(groups.SelectAllFormatExcel().Rows.Cast<DataRow>(), r => (string)r["Grupo"] == title && (long)r["Permisos"] == 2);
 
-            Assert.Equal(new[] { id }, Column(groups.Search(id, null, DateTime.Now, null), "Id"));
-            Assert.Equal(new[] { id }, Column(groups.Search(null, title, DateTime.Now, null), "Id"));
-            Assert.Contains(id, Column(groups.Search(null, null, DateTime.Now, null), "Id"));
-            Assert.Empty(Column(groups.Search(id, null, DateTime.Now.AddDays(-1), null), "Id"));
+            Assert.Equal(new[] { id }, Ids(groups.Search(id, null, DateTime.Now, null)));
+            Assert.Equal(new[] { id }, Ids(groups.Search(null, title, DateTime.Now, null)));
+            Assert.Contains(id, Ids(groups.Search(null, null, DateTime.Now, null)));
+            Assert.Empty(Ids(groups.Search(id, null, DateTime.Now.AddDays(-1), null)));
 
             Assert.Null(groups.InsertOne(title, new[] { r3 }));
             Assert.True(groups.Result.HasError);
@@ -76,7 +72,7 @@ namespace MIROLIX.Core.Tests
             groups.UpdateOne(id, title, new[] { r3 });
             Assert.False(groups.Result.HasError);
             groups.UpdateOne(id, renamed, new[] { r2, r3 });
-            Assert.Equal(new[] { r2, r3 }.OrderBy(x => x), Column(groups.SelectOne(id), "IdRole").OrderBy(x => x));
+            Assert.Equal(new[] { r2, r3 }.OrderBy(x => x), Ids(groups.SelectOne(id), "IdRole"));
             Assert.Equal(renamed, groups.SelectOne(id).Rows[0]["Name"]);
 
             string other = groups.InsertOne(Database.Unique("Otros "), new string[0]);

@@ -6,6 +6,7 @@ using MIROLIX.Core.Business;
 using MIROLIX.Core.Entities;
 using MIROLIX.Flux.Session;
 using Xunit;
+using static MIROLIX.Core.Tests.Database;
 using static MIROLIX.Core.Tests.CompanyTests;
 
 namespace MIROLIX.Core.Tests
