@@ -96,7 +96,8 @@ namespace MIROLIX.Core.Tests
         public void GroupsAndCustomPermissionsAreGivenListedAndRemovedPerCompany()
         {
             var roles = new AspNetRoles();
-            string[] r = Enumerable.Range(0, 4).Select(i => roles.InsertOne(Database.Unique("Permiso."))).ToArray();
+            string[] names = Enumerable.Range(0, 4).Select(i => Database.Unique("Permiso.")).ToArray();
+            string[] r = names.Select(roles.InsertOne).ToArray();
             var groups = new Group();
             string g1 = groups.InsertOne(Database.Unique("Grupo "), new[] { r[0], r[1] });
             string g2 = groups.InsertOne(Database.Unique("Grupo "), new[] { r[2] });
@@ -109,7 +110,7 @@ namespace MIROLIX.Core.Tests
             DataTable given = users.SelectPermissionUser(user.Id);
             Assert.Equal(new[] { g1, g2 }.OrderBy(x => x), given.Rows.Cast<DataRow>().Where(x => (string)x["Tipo"] == "Grupo").Select(x => (string)x["Id"]).OrderBy(x => x));
             Assert.Equal(new[] { r[3] }, given.Rows.Cast<DataRow>().Where(x => (string)x["Tipo"] == "Permiso").Select(x => (string)x["Id"]));
-            Assert.Equal(r.OrderBy(x => x), Ids(users.SelectUserPermissionByUserName(user.UserName)));
+            Assert.Equal(names.OrderBy(x => x), Ids(users.SelectUserPermissionByUserName(user.UserName), "Name"));
             Assert.Contains(user.Id, Ids(users.SelectByGroupName(groups.SelectOne(g1).Rows[0]["Name"].ToString())));
 
             users.DeletePermission(g1, "Otro", user.Id, company);
