@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
+using System.Linq;
 using System.Reflection;
 using MIROLIX.Flux.Result;
 using Npgsql;
@@ -91,11 +92,12 @@ namespace MIROLIX.Core.DataAccess
             if (dt == null)
                 return null;
             List<T> entities = new List<T>();
+            PropertyInfo[] props = typeof(T).GetProperties().Where(p => dt.Columns.Contains(p.Name)).ToArray();
             foreach (DataRow row in dt.Rows)
             {
                 T entity = new T();
-                foreach (PropertyInfo p in typeof(T).GetProperties())
-                    if (dt.Columns.Contains(p.Name) && row[p.Name] != DBNull.Value)
+                foreach (PropertyInfo p in props)
+                    if (row[p.Name] != DBNull.Value)
                         p.SetValue(entity, row[p.Name]);
                 entities.Add(entity);
             }

@@ -18,6 +18,13 @@ namespace MIROLIX.Core.DataAccess
                                                u.IdUserType, t.Name AS UserTypeName, u.IdEntity, u.IsActive
                                         FROM AspNetUsers u LEFT JOIN UserType t ON t.Id = u.IdUserType ";
 
+        /// <summary>
+        /// Usuarios de la empresa $1 cuyo nombre o correo contiene el texto $2 (todos si es vacío).
+        /// </summary>
+        private const string selectByCompany = select + @"JOIN CompanyUser cu ON cu.IdUser = u.Id
+                                    WHERE cu.IdCompany = $1 AND ($2 = '' OR u.Name ILIKE '%' || $2 || '%' OR u.Email ILIKE '%' || $2 || '%')
+                                    ORDER BY u.Name";
+
         #region Cuentas
         /// <summary>
         /// Hash de la contraseña (PBKDF2-SHA256 con sal, "sal:hash" en base 64). Nulo si la contraseña es vacía.
@@ -199,9 +206,7 @@ namespace MIROLIX.Core.DataAccess
         /// </summary>
         public DataTable SelectAllFiltered(string q, string idCompany)
         {
-            return Table(select + @"JOIN CompanyUser cu ON cu.IdUser = u.Id
-                                    WHERE cu.IdCompany = $1 AND (u.Name ILIKE '%' || $2 || '%' OR u.Email ILIKE '%' || $2 || '%')
-                                    ORDER BY u.Name", idCompany, q ?? "");
+            return Table(selectByCompany, idCompany, q ?? "");
         }
 
         public DataTable SelectByCompanyDataTable(string idCompany)
@@ -216,7 +221,7 @@ namespace MIROLIX.Core.DataAccess
 
         public List<AspNetUsers> SelectByCompany(string idCompany)
         {
-            return Entities<AspNetUsers>("SELECT u.* FROM AspNetUsers u JOIN CompanyUser cu ON cu.IdUser = u.Id WHERE cu.IdCompany = $1 ORDER BY u.Name", idCompany);
+            return Entities<AspNetUsers>(selectByCompany, idCompany, "");
         }
         #endregion
 
