@@ -63,6 +63,10 @@ namespace MIROLIX.Core.Tests
 
             Assert.False(companies.Delete(company.Id));
             Assert.True(companies.Result.HasError);
+
+            companies.UpdateAssociation(company.Id, null);
+            Assert.False(companies.Result.HasError);
+            Assert.Empty(users.SelectByCompany(company.Id));
         }
 
         [Fact]

@@ -249,7 +249,7 @@ namespace MIROLIX.Core.Business
                     {
                         return;
                     }
-                    foreach (string idUser in IdUsers)
+                    foreach (string idUser in IdUsers ?? new string[0])
                     {
                         datCompany.AssociateUser(idCompany, idUser);
                         Result = datCompany.Result;
