@@ -172,16 +172,15 @@ namespace MIROLIX.Core.Business
             DateTime dateToday = DateTime.Now;
             try
             {
-                List<string> myList = new List<string>();
-                string[] roleSplited = myList.ToArray();
+                string[] groupsSplited = new string[0];
                 if (xGroup != null)
                 {
-                    roleSplited = xGroup.Split(',').Select(n => Convert.ToString(n)).ToArray();
+                    groupsSplited = xGroup.Split(',');
                 }
 
                 using (TransactionScope ts = new TransactionScope(TransactionScopeOption))
                 {
-                    foreach (string groupValue in roleSplited)
+                    foreach (string groupValue in groupsSplited)
                     {
                         RolsCount = 0;
                         DataTable rolesPermisosByGruopDT = datUsers.SelectRolesGroupByGroup(groupValue);
@@ -194,7 +193,7 @@ namespace MIROLIX.Core.Business
                             if (item != null)
                             {
                                 permisobyrol += item["IdRole"].ToString() + ",";
-                                datUsers.Insert_RolesUsers(xUserId, item["IdRole"].ToString(), groupValue.ToString(), idCompany);
+                                datUsers.Insert_RolesUsers(xUserId, item["IdRole"].ToString(), groupValue, idCompany);
                                 Result = datUsers.Result;
                                 if (Result.HasError)
                                     return null;
@@ -203,7 +202,7 @@ namespace MIROLIX.Core.Business
                         }
                         if (RolsCount > 0)
                         {
-                            datUsers.Insert_UsersGroup(xUserId, groupValue.ToString(), dateToday, idCompany);
+                            datUsers.Insert_UsersGroup(xUserId, groupValue, dateToday, idCompany);
                             Result = datUsers.Result;
                             if (Result.HasError)
                                 return null;
@@ -215,11 +214,11 @@ namespace MIROLIX.Core.Business
                     {
                         permisobyrol = permisobyrol.Remove(permisobyrol.Length - 1);
                     }
-                    var filtredList = permisobyrol.Split(',').Select(n => Convert.ToString(n)).ToArray();
+                    var filtredList = permisobyrol.Split(',');
 
-                    if (xRolesGroup != null && xRolesGroup.ToString().Trim() != "")
+                    if (xRolesGroup != null && xRolesGroup.Trim() != "")
                     {
-                        var customRoles = xRolesGroup.Split(',').Select(n => Convert.ToString(n)).ToArray();
+                        var customRoles = xRolesGroup.Split(',');
 
                         foreach (string Permisos in customRoles)
                         {
@@ -249,11 +248,10 @@ namespace MIROLIX.Core.Business
             string returnValue = null;
             try
             {
-                List<string> myList = new List<string>();
-                string[] environmentCompaniesSplited = myList.ToArray();
+                string[] environmentCompaniesSplited = new string[0];
                 if (environmentCompanies != null)
                 {
-                    environmentCompaniesSplited = environmentCompanies.Split(',').Select(n => Convert.ToString(n)).ToArray();
+                    environmentCompaniesSplited = environmentCompanies.Split(',');
                 }
                 using (TransactionScope ts = new TransactionScope(TransactionScopeOption))
                 {
@@ -286,7 +284,6 @@ namespace MIROLIX.Core.Business
                 if (!Result.HasError)
                 {
                     ts.Complete();
-                    Result = datUsers.Result;
                 }
                 return nuevoUserId; 
             }
@@ -296,8 +293,6 @@ namespace MIROLIX.Core.Business
         {
             string returnValue=datUsers.passwordRecovery(Email, pass);
             Result = datUsers.Result;
-            if (!Result.HasError)
-                Result = datUsers.Result;
             return returnValue;
         }
 
@@ -468,11 +463,10 @@ namespace MIROLIX.Core.Business
 
         public string Insert_UserAccount(string UserName, string Name, string code, string Password, string Mail, string Value, string Phone)
         {
-            DataTable dt = new DataTable();
             string message = "";
             using (TransactionScope ts = new TransactionScope(TransactionScopeOption))
             {
-                dt = datUsers.SelectByUserName(UserName);
+                DataTable dt = datUsers.SelectByUserName(UserName);
                 Result = datUsers.Result;
                 if (!Result.HasError)
                 {
@@ -482,7 +476,6 @@ namespace MIROLIX.Core.Business
                         Result = datUsers.Result;
                         if (!Result.HasError)
                         {
-                            Result = datUsers.Result;
                             ts.Complete();
                         }
                     }
@@ -497,7 +490,6 @@ namespace MIROLIX.Core.Business
 
         public CoreUsersData InsertOne(CoreUsersData entity,String Password)
         {
-            DataTable dt = new DataTable();
             using (TransactionScope ts = new TransactionScope(TransactionScopeOption))
             {
                 entity = datUsers.InserOne(entity,Password);
@@ -528,8 +520,7 @@ namespace MIROLIX.Core.Business
 
         public string GetHash(DataRow dr)
         {
-            string key = string.Empty;
-            key = $"{dr["EventlogTypeName"]}-{dr["ProcessName"]}-{dr["Source"]}-{dr["KeyWords"]}-{dr["StackTrace"]}-{dr["Description"]}-{dr["XmlDescription"]}";
+            string key = $"{dr["EventlogTypeName"]}-{dr["ProcessName"]}-{dr["Source"]}-{dr["KeyWords"]}-{dr["StackTrace"]}-{dr["Description"]}-{dr["XmlDescription"]}";
             key = BitConverter.ToString(System.Security.Cryptography.SHA1.Create().ComputeHash(System.Text.Encoding.ASCII.GetBytes(key)));
             key = key.Replace("-", "");
             key = key.Substring(0, 28);
