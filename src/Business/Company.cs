@@ -187,12 +187,12 @@ namespace MIROLIX.Core.Business
 
         public bool DisassociateUser(string idCompany, string idUser)
         {
-            bool entCompany = false;
+            bool changed = false;
             try
             {
                 using (TransactionScope transactionScope = new TransactionScope(TransactionScopeOption))
                 {
-                    entCompany = datCompany.DisassociateUser(idCompany, idUser);
+                    changed = datCompany.DisassociateUser(idCompany, idUser);
                     Result = datCompany.Result;
                     if (Result.HasError)
                     {
@@ -210,12 +210,12 @@ namespace MIROLIX.Core.Business
         }
         public bool AssociateUser(string idCompany, string idUser)
         {
-            bool entCompany = false;
+            bool changed = false;
             try
             {
                 using (TransactionScope transactionScope = new TransactionScope(TransactionScopeOption))
                 {
-                    entCompany = datCompany.AssociateUser(idCompany, idUser);
+                    changed = datCompany.AssociateUser(idCompany, idUser);
                     Result = datCompany.Result;
                     if (Result.HasError)
                     {

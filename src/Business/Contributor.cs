@@ -75,8 +75,6 @@ namespace MIROLIX.Core.Business
 
         public CoreContributor InsertOne(CoreContributor entity)
         {
-            DataTable dtExist = new DataTable();
-            
             using (TransactionScope transactionScope = new TransactionScope(TransactionScopeOption))
             {
                 entity = datContributor.InsertOne(entity);

@@ -75,7 +75,7 @@ namespace MIROLIX.Core.Business
             string id = null;
             try
             {
-                DataTable dt = datGroup.Search(null, titleGroup, default(DateTime?), default(DateTime?));
+                DataTable dt = datGroup.Search(null, titleGroup, null, null);
                 Result = datGroup.Result;
                 if (Result.HasError) { return null; }
                 DataRow firstRowGroup = dt.GetFirstRow();
@@ -117,7 +117,7 @@ namespace MIROLIX.Core.Business
         {
             try
             {
-                DataTable dt = datGroup.Search(null, titleGroup, default(DateTime?), default(DateTime?));
+                DataTable dt = datGroup.Search(null, titleGroup, null, null);
                 Result = datGroup.Result;
                 if (Result.HasError) { return; }
 
